@@ -93,7 +93,7 @@ namespace SistemaCtrlDoctos
                     varUsuario.IdProceso = null;
 
                 if (idUsuario != 0)
-                    db.Entry(varUsuario).State = System.Data.EntityState.Modified;
+                    db.Entry(varUsuario).State = System.Data.Entity.EntityState.Modified;
                 else
                     db.tUsuarios.Add(varUsuario);
 
@@ -250,7 +250,7 @@ namespace SistemaCtrlDoctos
 
                 if (idNoticia != 0)
                 {
-                    db.Entry(varNoticia).State = System.Data.EntityState.Modified;
+                    db.Entry(varNoticia).State = System.Data.Entity.EntityState.Modified;
                 }
                 else
                 {
@@ -302,7 +302,7 @@ namespace SistemaCtrlDoctos
 
                 if (idPagina != 0)
                 {
-                    db.Entry(varPagina).State = System.Data.EntityState.Modified;
+                    db.Entry(varPagina).State = System.Data.Entity.EntityState.Modified;
                 }
                 else
                 {
@@ -334,6 +334,18 @@ namespace SistemaCtrlDoctos
             categorias = categorias.Where(w => w.NombreCategoria == nombreCat).ToList();
             int idCategoria = categorias[0].IdCategoria;
             return idCategoria;
+        }
+
+        public string getLastDoc(string proceso, string tipo, string esForma, string procedimiento, string esAnexo)
+        {
+            // formato: codigo del procedimiento + consecutivo de 2 digitos (A para anexos); documento: proceso-tipo-consecutivo de 3 digitos
+            string prefijo = esForma == "Y" ? procedimiento + "-" + (esAnexo == "Y" ? "A" : "") : proceso + "-" + tipo + "-";
+            int consecutivo;
+            List<int> consecutivos = db.tDocumentos.Select(s => s.CodigoDocumento).ToList()
+                .Where(w => w.StartsWith(prefijo) && int.TryParse(w.Substring(prefijo.Length), out consecutivo))
+                .Select(s => Convert.ToInt32(s.Substring(prefijo.Length))).ToList();
+            int siguiente = consecutivos.Count > 0 ? consecutivos.Max() + 1 : 1;
+            return prefijo + siguiente.ToString(esForma == "Y" ? "D2" : "D3");
         }
 
         public string[] datosDocumentoPorCodigo(string codigo)
@@ -476,7 +488,7 @@ namespace SistemaCtrlDoctos
                 doc.IdCategoria = idCategoria;
                 doc.Derogado = false;
 
-                db.Entry(doc).State = System.Data.EntityState.Modified;
+                db.Entry(doc).State = System.Data.Entity.EntityState.Modified;
                 this.SaveChanges();
             }
         }
@@ -538,7 +550,7 @@ namespace SistemaCtrlDoctos
             rec.MimeAdjunto = varSeguimiento.tSolicitudes.Mime_Documento;
 
             if (idRecordatorio != 0)
-                db.Entry(rec).State = System.Data.EntityState.Modified;
+                db.Entry(rec).State = System.Data.Entity.EntityState.Modified;
             else
                 db.tRecordatorios.Add(rec);
 
@@ -596,7 +608,7 @@ namespace SistemaCtrlDoctos
         {
             tSolicitudes varSolicitud = db.tSolicitudes.Find(idSolicitud);
             varSolicitud.IdEstatus = idEstatusDoc;
-            db.Entry(varSolicitud).State = System.Data.EntityState.Modified;
+            db.Entry(varSolicitud).State = System.Data.Entity.EntityState.Modified;
             this.SaveChanges();
             this.SendEmail(varSolicitud.tEstatusDocumento.Clave, varSeguimiento);
             if (db.tEstatusDocumento.Find(idEstatusDoc).Clave == "A")
@@ -640,7 +652,7 @@ namespace SistemaCtrlDoctos
                 if (r.tSolicitudes.IdDocumento == idDoc)
                 {
                     r.Activa = false;
-                    db.Entry(r).State = System.Data.EntityState.Modified;
+                    db.Entry(r).State = System.Data.Entity.EntityState.Modified;
                     this.SaveChanges();
                     break;
                 }
@@ -661,7 +673,7 @@ namespace SistemaCtrlDoctos
                 BinaryReader br = new BinaryReader(fs);
                 Byte[] bytes = br.ReadBytes((Int32)fs.Length);
 
-                db.Entry(doc).State = System.Data.EntityState.Modified;
+                db.Entry(doc).State = System.Data.Entity.EntityState.Modified;
                 this.SaveChanges();
             }
         }
@@ -672,7 +684,7 @@ namespace SistemaCtrlDoctos
             tDocumentos doc = db.tDocumentos.Find(idDocumento);
             if (doc != null)
             {
-                db.Entry(doc).State = System.Data.EntityState.Modified;
+                db.Entry(doc).State = System.Data.Entity.EntityState.Modified;
                 this.SaveChanges();
             }
         }
@@ -1137,7 +1149,7 @@ namespace SistemaCtrlDoctos
                 NoFolio = value + 1;
             }
             nvoFolio = "";
-            for (int i = 0; i < folioSplit.Length - 2; i++)
+            for (int i = 0; i < folioSplit.Length - 1; i++)
             {
                 nvoFolio += folioSplit[i] + '-';
             }
@@ -1211,7 +1223,7 @@ namespace SistemaCtrlDoctos
         {
             var solicitud = db.tBuzon_Quejas.Find(idSolicitud);
             solicitud.Archivo = archivo;
-            db.Entry(solicitud).State = System.Data.EntityState.Modified;
+            db.Entry(solicitud).State = System.Data.Entity.EntityState.Modified;
             this.SaveChanges();
         }
 
@@ -1515,7 +1527,7 @@ namespace SistemaCtrlDoctos
                             asignacion.IdStatus = this.getIdEstatus("C");
                         }
                     }
-                    db.Entry(asignacion).State = System.Data.EntityState.Modified;
+                    db.Entry(asignacion).State = System.Data.Entity.EntityState.Modified;
                     this.SaveChanges();
                     this.SendEmail(noFolio, tipo, asignacion);
                     this.SendEmailSolicitante(asignacion, tipo);
@@ -1554,7 +1566,7 @@ namespace SistemaCtrlDoctos
                     PdfContentByte content = stamper.GetOverContent(1);
                     string fontPath = HttpContext.Current.Server.MapPath(@"TempFiles\Buzon\ariblk.ttf");
                     iTextSharp.text.pdf.BaseFont bf = iTextSharp.text.pdf.BaseFont.CreateFont(fontPath, BaseFont.IDENTITY_H, BaseFont.EMBEDDED);
-                    content.SetColorFill(iTextSharp.text.BaseColor.BLACK);
+                    content.SetColorFill(iTextSharp.text.BaseColor.Black);
                     content.SetFontAndSize(bf, 9);
                     content.BeginText();
                     content.ShowTextAligned(Element.ALIGN_LEFT, varBuzon.Fecha.ToShortDateString(), 100, 674, 0);
@@ -1607,7 +1619,7 @@ namespace SistemaCtrlDoctos
                     PdfContentByte content = stamper.GetOverContent(1);
                     string fontPath = HttpContext.Current.Server.MapPath(@"TempFiles\Buzon\ariblk.ttf");
                     iTextSharp.text.pdf.BaseFont bf = iTextSharp.text.pdf.BaseFont.CreateFont(fontPath, BaseFont.IDENTITY_H, BaseFont.EMBEDDED);
-                    content.SetColorFill(iTextSharp.text.BaseColor.BLACK);
+                    content.SetColorFill(iTextSharp.text.BaseColor.Black);
                     content.SetFontAndSize(bf, 9);
                     content.BeginText();
 
@@ -1646,7 +1658,7 @@ namespace SistemaCtrlDoctos
             varSolicitud.Documento = bytes;
             varSolicitud.Mime_Documento = rNativo.ContentType;
             varSolicitud.Extension_Documento = extension[(extension.Length) - 1];
-            db.Entry(varSolicitud).State = System.Data.EntityState.Modified;
+            db.Entry(varSolicitud).State = System.Data.Entity.EntityState.Modified;
             this.SaveChanges();
             foreach (HttpPostedFile post in archivos)
             {
@@ -1720,7 +1732,7 @@ namespace SistemaCtrlDoctos
 
                 if (idTipo != 0)
                 {
-                    db.Entry(varTipo).State = System.Data.EntityState.Modified;
+                    db.Entry(varTipo).State = System.Data.Entity.EntityState.Modified;
                 }
                 else
                 {
@@ -1794,7 +1806,7 @@ namespace SistemaCtrlDoctos
                 }
 
                 if (idRecordatorio != 0)
-                    db.Entry(varRecordatorio).State = System.Data.EntityState.Modified;
+                    db.Entry(varRecordatorio).State = System.Data.Entity.EntityState.Modified;
                 else
                     db.tRecordatorios.Add(varRecordatorio);
 
@@ -1846,7 +1858,7 @@ namespace SistemaCtrlDoctos
         {
             tRecordatorios row = db.tRecordatorios.Find(idRecordatorio);
             row.Activa = !row.Activa;
-            db.Entry(row).State = System.Data.EntityState.Modified;
+            db.Entry(row).State = System.Data.Entity.EntityState.Modified;
             this.SaveChanges();
         }
 
@@ -1893,7 +1905,7 @@ namespace SistemaCtrlDoctos
         {
             tRecordatorios row = db.tRecordatorios.Find(idRecordatorio);
             row.Adjunto = null;
-            db.Entry(row).State = System.Data.EntityState.Modified;
+            db.Entry(row).State = System.Data.Entity.EntityState.Modified;
             this.SaveChanges();
         }
         #endregion
