@@ -17,7 +17,7 @@ namespace SistemaCtrlDoctos
         }
 
         // metodo para obtener datos de la busqueda
-        [System.Web.Services.WebMethod(EnableSession = true)]
+        [System.Web.Services.WebMethod]
         public static string[] datosSeguimiento(string email, string noFolio)
         {
             ClsTransacciones objT = new ClsTransacciones();

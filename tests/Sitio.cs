@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
@@ -62,7 +63,8 @@ namespace SistemaCtrlDoctos.Tests
         {
             var json = new JavaScriptSerializer();
             var respuesta = cliente.PostAsync(pagina + "/" + metodo, new StringContent(json.Serialize(argumentos), Encoding.UTF8, "application/json")).Result;
-            return json.Deserialize<Dictionary<string, object>>(respuesta.Content.ReadAsStringAsync().Result)["d"];
+            var d = json.Deserialize<Dictionary<string, object>>(respuesta.Content.ReadAsStringAsync().Result)["d"];
+            return d is ArrayList ? ((ArrayList)d).ToArray() : d;
         }
 
         public string Valor(string id)

@@ -160,6 +160,8 @@ namespace Npgsql
                 case DbExpressionKind.CrossJoin:
                     var cross = (DbCrossJoinExpression)e;
                     return "SELECT " + Nested(cross.Inputs.ToArray()) + " FROM " + string.Join(" CROSS JOIN ", cross.Inputs.Select(i => From(i)));
+                case DbExpressionKind.NewInstance:
+                    return string.Join(" UNION ALL ", ((DbNewInstanceExpression)e).Arguments.Select(a => "SELECT " + Columns(Expand(a, ""))));
                 case DbExpressionKind.CrossApply:
                 case DbExpressionKind.OuterApply:
                     var apply = (DbApplyExpression)e;
