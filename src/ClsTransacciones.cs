@@ -340,11 +340,12 @@ namespace SistemaCtrlDoctos
         {
             // formato: codigo del procedimiento + consecutivo de 2 digitos (A para anexos); documento: proceso-tipo-consecutivo de 3 digitos
             string prefijo = esForma == "Y" ? procedimiento + "-" + (esAnexo == "Y" ? "A" : "") : proceso + "-" + tipo + "-";
-            int consecutivo;
-            List<int> consecutivos = db.tDocumentos.Select(s => s.CodigoDocumento).ToList()
-                .Where(w => w.StartsWith(prefijo) && int.TryParse(w.Substring(prefijo.Length), out consecutivo))
-                .Select(s => Convert.ToInt32(s.Substring(prefijo.Length))).ToList();
-            int siguiente = consecutivos.Count > 0 ? consecutivos.Max() + 1 : 1;
+            int consecutivo, siguiente = 1;
+            foreach (string codigo in db.tDocumentos.Select(s => s.CodigoDocumento).ToList())
+            {
+                if (codigo.StartsWith(prefijo) && int.TryParse(codigo.Substring(prefijo.Length), out consecutivo) && consecutivo >= siguiente)
+                    siguiente = consecutivo + 1;
+            }
             return prefijo + siguiente.ToString(esForma == "Y" ? "D2" : "D3");
         }
 
