@@ -182,20 +182,21 @@ INSERT INTO "tTiposRecordatorios" ("Descripcion") VALUES
     ('Seguimiento de Buzon de Quejas');
 
 -- contraseñas en SHA1 hexadecimal, como las guarda FormsAuthentication (ver README)
-INSERT INTO "tUsuarios" ("NombreCompleto", "NombreUsuario", "Password", "IdTipoUsuario", "Email", "IdProceso", "Id_Jefe", "Eliminado")
-SELECT 'Ana Alta Dirección', 'alta', 'FD88CD10FD8F631F24399CBE4E9F6EDBBC440058', "IdTipoUsuario", 'alta@instituto.example', NULL, NULL, false
-FROM "tTiposUsuario" WHERE "Clave" = 'AD';
-INSERT INTO "tUsuarios" ("NombreCompleto", "NombreUsuario", "Password", "IdTipoUsuario", "Email", "IdProceso", "Id_Jefe", "Eliminado")
-SELECT 'Sergio Subdirector', 'subdirector', 'F1402C62EE4D045B0218257B31201E2847C97AD9', t."IdTipoUsuario", 'subdirector@instituto.example',
-    (SELECT "IdCategoria" FROM "tCategoriasDocumentos" WHERE "Clave" = 'PL'), (SELECT "IdUsuario" FROM "tUsuarios" WHERE "NombreUsuario" = 'alta'), false
-FROM "tTiposUsuario" t WHERE t."Clave" = 'SD';
-INSERT INTO "tUsuarios" ("NombreCompleto", "NombreUsuario", "Password", "IdTipoUsuario", "Email", "IdProceso", "Id_Jefe", "Eliminado")
-SELECT 'Carla Controladora', 'controlador', 'A90F6765EAACDD9BA9A3D816660DAD788F74C890', "IdTipoUsuario", 'controlador@instituto.example', NULL, NULL, false
-FROM "tTiposUsuario" WHERE "Clave" = 'CD';
-INSERT INTO "tUsuarios" ("NombreCompleto", "NombreUsuario", "Password", "IdTipoUsuario", "Email", "IdProceso", "Id_Jefe", "Eliminado")
-SELECT 'Rosa Representante', 'representante', 'DCFD8F4E32FE8C555962D2871ED2E09598A1409C', "IdTipoUsuario", 'representante@instituto.example', NULL, NULL, false
-FROM "tTiposUsuario" WHERE "Clave" = 'RD';
-INSERT INTO "tUsuarios" ("NombreCompleto", "NombreUsuario", "Password", "IdTipoUsuario", "Email", "IdProceso", "Id_Jefe", "Eliminado")
-SELECT 'Jorge Jefe de Departamento', 'jefe', 'EC12E1A99CDDED4AB1CA4F48381924D4C2DA705E', "IdTipoUsuario", 'jefe@instituto.example', NULL,
-    (SELECT "IdUsuario" FROM "tUsuarios" WHERE "NombreUsuario" = 'subdirector'), false
-FROM "tTiposUsuario" WHERE "Clave" = 'CC';
+INSERT INTO "tUsuarios" ("NombreCompleto", "NombreUsuario", "Password", "IdTipoUsuario", "Email", "Eliminado")
+SELECT u.nombre, u.usuario, u.password, t."IdTipoUsuario", u.usuario || '@instituto.example', false
+FROM (VALUES
+    (1, 'Ana Alta Dirección', 'alta', 'FD88CD10FD8F631F24399CBE4E9F6EDBBC440058', 'AD'),
+    (2, 'Sergio Subdirector', 'subdirector', 'F1402C62EE4D045B0218257B31201E2847C97AD9', 'SD'),
+    (3, 'Carla Controladora', 'controlador', 'A90F6765EAACDD9BA9A3D816660DAD788F74C890', 'CD'),
+    (4, 'Rosa Representante', 'representante', 'DCFD8F4E32FE8C555962D2871ED2E09598A1409C', 'RD'),
+    (5, 'Jorge Jefe de Departamento', 'jefe', 'EC12E1A99CDDED4AB1CA4F48381924D4C2DA705E', 'CC')
+) AS u (orden, nombre, usuario, password, clave)
+JOIN "tTiposUsuario" t ON t."Clave" = u.clave
+ORDER BY u.orden;
+
+-- el subdirector lleva el proceso de Planeación y responde a la Alta Dirección; el jefe de departamento, al subdirector
+UPDATE "tUsuarios" SET "IdProceso" = (SELECT "IdCategoria" FROM "tCategoriasDocumentos" WHERE "Clave" = 'PL'),
+    "Id_Jefe" = (SELECT "IdUsuario" FROM "tUsuarios" WHERE "NombreUsuario" = 'alta')
+WHERE "NombreUsuario" = 'subdirector';
+UPDATE "tUsuarios" SET "Id_Jefe" = (SELECT "IdUsuario" FROM "tUsuarios" WHERE "NombreUsuario" = 'subdirector')
+WHERE "NombreUsuario" = 'jefe';
