@@ -32,8 +32,8 @@ namespace SistemaCtrlDoctos.Tests
             int jefe = Sitio.Id("jefe");
             string nombreSd = "sd" + marca, nombreCd = "cd" + marca;
 
-            Assert.True(objt.guardarUsuario(0, "Subdirector Nuevo", "sd" + marca, "Clave1", sd, "sd@instituto.example", 3, 0));
-            Assert.True(objt.guardarUsuario(0, "Controlador Nuevo", "cd" + marca, "Clave2", cd, "cd@instituto.example", 3, jefe));
+            Assert.True(objt.guardarUsuario(0, "Subdirector Nuevo", nombreSd, "Clave1", sd, "sd@instituto.example", 3, 0));
+            Assert.True(objt.guardarUsuario(0, "Controlador Nuevo", nombreCd, "Clave2", cd, "cd@instituto.example", 3, jefe));
 
             var subdirector = new Control_DocumentosEntities().tUsuarios.Single(s => s.NombreUsuario == nombreSd);
             Assert.Equal(Sitio.Id("alta"), subdirector.Id_Jefe);
@@ -41,7 +41,7 @@ namespace SistemaCtrlDoctos.Tests
             var controlador = new Control_DocumentosEntities().tUsuarios.Single(s => s.NombreUsuario == nombreCd);
             Assert.Null(controlador.IdProceso);
             Assert.Equal(jefe, controlador.Id_Jefe);
-            Assert.True(objt.usuarioExistente("sd" + marca));
+            Assert.True(objt.usuarioExistente(nombreSd));
             Assert.False(objt.usuarioExistente("nadie" + marca));
         }
 
