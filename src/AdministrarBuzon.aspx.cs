@@ -23,10 +23,13 @@ namespace SistemaCtrlDoctos
             }
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string getJefeDirecto(int idUsuarioAsignado)
         {
             ClsTransacciones objT = new ClsTransacciones();
+            object idUsuario = HttpContext.Current.Session["IdUsuario"];
+            if (idUsuario == null || idUsuario.ToString() == "" || new Control_DocumentosEntities().tUsuarios.Find(idUsuario).tTiposUsuario.Clave != "RD")
+                return "Denegado";
 
             return objT.getJefeDirecto(idUsuarioAsignado);
         }
@@ -48,6 +51,7 @@ namespace SistemaCtrlDoctos
             {
                 alertMsg = string.Format("alert('{0}');", "Capture No. de Folio.");
                 ScriptManager.RegisterStartupScript(this, this.GetType(), "alert", alertMsg, true);
+                return;
             }
 
 

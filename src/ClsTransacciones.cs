@@ -412,7 +412,8 @@ namespace SistemaCtrlDoctos
 
                 if (idDocumento == 0) //Si se esta creando un documento nuevo
                 {
-                    this.guardarDocumento(codigo, nombre, idCategoria);
+                    if (!this.guardarDocumento(codigo, nombre, idCategoria))
+                        return false;
                     idDocumento = this.ultimoDocumento();
                 }
 
@@ -444,7 +445,7 @@ namespace SistemaCtrlDoctos
                 db.tSolicitudes.Add(solicitud);
                 this.SaveChanges();
 
-                this.guardarSeguimiento(ultimaSolicitud(), "PRCD", "");
+                this.guardarSeguimiento(solicitud.IdSolicitud, "PRCD", "");
                 //Code for Archivos de Soporte
                 this.guardarArchivosSoporte(solicitud, archivosSoporte, postedNativo);
                 //si hay solicitud rechazada se desactiva el rechazo
@@ -673,6 +674,7 @@ namespace SistemaCtrlDoctos
                 Stream fs = formato.InputStream;
                 BinaryReader br = new BinaryReader(fs);
                 Byte[] bytes = br.ReadBytes((Int32)fs.Length);
+                doc.Formato = bytes;
 
                 db.Entry(doc).State = System.Data.Entity.EntityState.Modified;
                 this.SaveChanges();
@@ -685,6 +687,7 @@ namespace SistemaCtrlDoctos
             tDocumentos doc = db.tDocumentos.Find(idDocumento);
             if (doc != null)
             {
+                doc.Formato = null;
                 db.Entry(doc).State = System.Data.Entity.EntityState.Modified;
                 this.SaveChanges();
             }
@@ -800,8 +803,9 @@ namespace SistemaCtrlDoctos
                 //correo adicional RD
                 this.correosUsuariosRD(ref mm);
                 #region Remover
-                var cor = mm.To;
-                cor.Distinct();
+                var cor = mm.To.Distinct().ToList();
+                mm.To.Clear();
+                cor.ForEach(mm.To.Add);
                 #endregion
                 this.correosPorTipoUsuario(claveEstatus, ref mm, varSeguimiento.IdSolicitud);
                 string bodyMessage = "<body style='font-family: Montserrat'><div style='background-color: #0C231E; height:45px; color: white;'><h1><strong>&nbsp;Informe de Seguimiento</strong></h1></div>";
@@ -864,13 +868,14 @@ namespace SistemaCtrlDoctos
                 this.correosUsuariosRD(ref mm);
                 mm.To.Add(mailSolicitante);
                 #region Remover
-                var cor = mm.To;
-                cor.Distinct();
+                var cor = mm.To.Distinct().ToList();
+                mm.To.Clear();
+                cor.ForEach(mm.To.Add);
                 #endregion
 
                 string bodyMessage = "<body style='font-family: Montserrat'><div style='background-color: #0C231E; height:45px; color: white;'><h1><strong>&nbsp;Nueva Solicitud del Buzón de Quejas y Sugerencias</strong></h1></div>";
                 bodyMessage = bodyMessage + "<p><strong>No. de Folio: </strong>" + noFolio + "</p>";
-                bodyMessage = bodyMessage + "<p><strong>Con la siguiente descripción:</strong> " + descripcion + "</p>";
+                bodyMessage = bodyMessage + "<p><strong>Con la siguiente descripción:</strong> " + HttpUtility.HtmlEncode(descripcion) + "</p>";
                 bodyMessage += "<br /><br /><p><strong>Favor de darle seguimiento a esta petición.</strong></p><br />";
 
                 bodyMessage += "<hr/><br /><img src='http://www.instituto.example/assets/files/main/img/pleca.jpg'/>";
@@ -908,8 +913,9 @@ namespace SistemaCtrlDoctos
                 this.correosUsuariosRD(ref mm);
                 mm.To.Add(varAsignacion.tUsuarios.Email);
                 #region Remover
-                var cor = mm.To;
-                cor.Distinct();
+                var cor = mm.To.Distinct().ToList();
+                mm.To.Clear();
+                cor.ForEach(mm.To.Add);
                 #endregion
                 string bodyMessage = "<body style='font-family: Montserrat'><div style='background-color: #0C231E; height:45px; color: white;'><h1><strong>&nbsp;Asignación de Solicitud de Buzón de Quejas/Sugerencias</strong></h1></div>";
                 bodyMessage += "<p>Usted <strong>" + varAsignacion.tUsuarios.NombreCompleto + "</strong> ha sido asignado a resolver la queja/sugerencia con el No. de Folio: <strong>" + noFolio + "</strong>.</p>";
@@ -991,8 +997,9 @@ namespace SistemaCtrlDoctos
                 this.correosUsuariosRD(ref mm);
                 mm.To.Add(varAsignacion.tUsuarios.Email);
                 #region Remover
-                var cor = mm.To;
-                cor.Distinct();
+                var cor = mm.To.Distinct().ToList();
+                mm.To.Clear();
+                cor.ForEach(mm.To.Add);
                 #endregion
                 string bodyMessage = "<body style='font-family: Montserrat'><div style='background-color: #0C231E; height:45px; color: white;'><h1><strong>&nbsp;Actualización de Solicitud de Buzón de Quejas/Sugerencias</strong></h1></div>";
                 bodyMessage += "<p>La queja/sugerencia con el <strong>No. de Folio: </strong>" + noFolio;
@@ -1002,12 +1009,12 @@ namespace SistemaCtrlDoctos
                 if (tipoComentario == "Asignado")
                 {
                     bodyMessage += varAsignacion.tUsuarios.NombreCompleto + " hizo el siguiente comentario al respecto:</p><p><strong>";
-                    bodyMessage += varAsignacion.Mensaje_Asignado + "</strong></p><br/>";
+                    bodyMessage += HttpUtility.HtmlEncode(varAsignacion.Mensaje_Asignado) + "</strong></p><br/>";
                 }
                 else //es Solicitante
                 {
-                    bodyMessage += "El solicitante hizo el siguiente comentario: <br/>" + varAsignacion.Mensaje_Solicitante;
-                    bodyMessage += "</strong></p><p>La resolución fue calificada como: <strong>" + varAsignacion.Calificacion + "</strong></p><br/>";
+                    bodyMessage += "El solicitante hizo el siguiente comentario: <br/>" + HttpUtility.HtmlEncode(varAsignacion.Mensaje_Solicitante);
+                    bodyMessage += "</strong></p><p>La resolución fue calificada como: <strong>" + HttpUtility.HtmlEncode(varAsignacion.Calificacion) + "</strong></p><br/>";
                 }
 
                 bodyMessage += "<hr/><br /><img src='http://www.instituto.example/assets/files/main/img/pleca.jpg'/>";
@@ -1180,9 +1187,9 @@ namespace SistemaCtrlDoctos
                 quejaSugerencia.Turno = turno;
                 quejaSugerencia.Aula = aula;
                 quejaSugerencia.Descripcion = descripcion;
-                if (!folioDisponible(noFolio))
+                while (!folioDisponible(quejaSugerencia.No_Folio))
                 {
-                    quejaSugerencia.No_Folio = getNvoFolio(noFolio);
+                    quejaSugerencia.No_Folio = getNvoFolio(quejaSugerencia.No_Folio);
                 }
                 db.tBuzon_Quejas.Add(quejaSugerencia);
                 this.SaveChanges();
@@ -1193,6 +1200,7 @@ namespace SistemaCtrlDoctos
             catch (Exception e)
             {
                 var error = e.Message;
+                this.SendEmail(error);
                 return false;
             }
         }
@@ -1444,18 +1452,18 @@ namespace SistemaCtrlDoctos
                 cor.Distinct();
                 #endregion
                 string bodyMessage = "<body style='font-family: Montserrat'><div style='background-color: #0C231E; height:45px; color: white;'><h1><strong>&nbsp;Actualización de Solicitud de Buzón de Quejas/Sugerencias</strong></h1></div>";
-                bodyMessage += "<p>Estimado <strong>" + varAsignacion.tBuzon_Quejas.Nombre + "</strong>: Su queja/sugerencia con el No. de Folio: <strong>" + varAsignacion.tBuzon_Quejas.No_Folio + "</strong>";
+                bodyMessage += "<p>Estimado <strong>" + HttpUtility.HtmlEncode(varAsignacion.tBuzon_Quejas.Nombre) + "</strong>: Su queja/sugerencia con el No. de Folio: <strong>" + varAsignacion.tBuzon_Quejas.No_Folio + "</strong>";
                 bodyMessage += ", asignada a: <strong>" + varAsignacion.tUsuarios.NombreCompleto + "</strong>";
                 bodyMessage += ", se encuentra <strong>" + varAsignacion.tEstatusDocumento.DescripcionEstatus + "</strong>.</p>";
                 if (tipo == "Asignado")
                 {
-                    bodyMessage += "<p>Para resolver su solicitud se tomaron las siguientes acciones: " + varAsignacion.Mensaje_Asignado;
+                    bodyMessage += "<p>Para resolver su solicitud se tomaron las siguientes acciones: " + HttpUtility.HtmlEncode(varAsignacion.Mensaje_Asignado);
                     bodyMessage += "<br /><p>Favor de evaluar la resolución brindada en el siguiente <a href=\"http://www.instituto.example/sgc/BuzonQuejas.aspx\" target=\"_blank\">hipervínculo</a>.";
                     bodyMessage += " con su correo electrónico y su numero de folio para validar información.";
                 }
                 else
                 {
-                    bodyMessage += "<p>Usted ha calificado la resolución de su queja como <strong>" + varAsignacion.Calificacion + "</strong>.</p>";
+                    bodyMessage += "<p>Usted ha calificado la resolución de su queja como <strong>" + HttpUtility.HtmlEncode(varAsignacion.Calificacion) + "</strong>.</p>";
                     bodyMessage += "<p>Gracias por su colaboración para hacer crecer a nuestro Tecnológico.</p>";
                 }
                 bodyMessage += "<br/><hr/><br /><img src='http://www.instituto.example/assets/files/main/img/pleca.jpg'/>";

@@ -9,6 +9,7 @@ namespace SistemaCtrlDoctos
         public string NombreDocumento { get; set; }
         public int IdCategoria { get; set; }
         public bool Derogado { get; set; }
+        public byte[] Formato { get; set; }
     
         public virtual tCategoriasDocumentos tCategoriasDocumentos { get; set; }
     }

@@ -70,17 +70,22 @@ namespace SistemaCtrlDoctos.Tests
         }
 
         [Fact]
-        public void DosEnviosConElMismoFolioRecibenFoliosSeguidos()
+        public void EnviosConElMismoFolioRecibenFoliosSeguidos()
         {
-            Sitio primero = new Sitio(), segundo = new Sitio();
+            Sitio primero = new Sitio(), segundo = new Sitio(), tercero = new Sitio();
             primero.Abrir("BuzonQuejas.aspx");
             segundo.Abrir("BuzonQuejas.aspx");
+            tercero.Abrir("BuzonQuejas.aspx");
             string folio = Presentar(primero, Solicitante);
             Assert.Equal(folio, Presentar(segundo, Solicitante));
+            Assert.Equal(folio, Presentar(tercero, Solicitante));
 
-            string siguiente = folio.Substring(0, 11) + (Convert.ToInt32(folio.Substring(11)) + 1).ToString("D2");
             Assert.Equal("BQ-" + DateTime.Now.ToString("MM-yyyy") + "-", folio.Substring(0, 11));
-            Assert.True(new Control_DocumentosEntities().tBuzon_Quejas.Any(a => a.No_Folio == siguiente));
+            for (int i = 0; i < 3; i++)
+            {
+                string siguiente = folio.Substring(0, 11) + (Convert.ToInt32(folio.Substring(11)) + i).ToString("D2");
+                Assert.Equal(1, new Control_DocumentosEntities().tBuzon_Quejas.Count(c => c.No_Folio == siguiente));
+            }
         }
 
         [Fact]
@@ -125,9 +130,11 @@ namespace SistemaCtrlDoctos.Tests
         [Fact]
         public void ElJefeDirectoDelUsuarioElegido()
         {
-            var sitio = new Sitio();
+            var sitio = new Sitio().Entrar("representante", "Representante2026");
             Assert.Equal("Sergio Subdirector", sitio.Metodo("AdministrarBuzon.aspx", "getJefeDirecto", new { idUsuarioAsignado = Sitio.Id("jefe") }));
             Assert.Equal("No Capturado", sitio.Metodo("AdministrarBuzon.aspx", "getJefeDirecto", new { idUsuarioAsignado = Sitio.Id("alta") }));
+            Assert.Equal("Denegado", new Sitio().Metodo("AdministrarBuzon.aspx", "getJefeDirecto", new { idUsuarioAsignado = Sitio.Id("jefe") }));
+            Assert.Equal("Denegado", new Sitio().Entrar("jefe", "Jefe2026").Metodo("AdministrarBuzon.aspx", "getJefeDirecto", new { idUsuarioAsignado = Sitio.Id("jefe") }));
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.UI.WebControls;
 using Xunit;
@@ -75,6 +77,14 @@ namespace SistemaCtrlDoctos.Tests
             int idDocumento = new Control_DocumentosEntities().tDocumentos.Single(s => s.CodigoDocumento == codigo).IdDocumento;
             int anterior = Solicitud(idDocumento, "A"), nueva = Solicitud(idDocumento, "PRCD");
             Assert.False(objt.solicitudCerrada(idDocumento));
+
+            // el constructor interno de HttpPostedFile en Mono: nombre, tipo, flujo, inicio y largo
+            var formato = (HttpPostedFile)Activator.CreateInstance(typeof(HttpPostedFile), BindingFlags.NonPublic | BindingFlags.Instance, null,
+                new object[] { "Formato.docx", "application/msword", new MemoryStream(new byte[] { 3, 4 }), 0L, 2L }, null);
+            objt.guardarFormatoAdjunto(idDocumento, formato);
+            Assert.Equal(new byte[] { 3, 4 }, new Control_DocumentosEntities().tDocumentos.Find(idDocumento).Formato);
+            objt.eliminarFormatoAdjunto(idDocumento);
+            Assert.Null(new Control_DocumentosEntities().tDocumentos.Find(idDocumento).Formato);
 
             objt.guardarSeguimiento(nueva, " Aprobar", "");
             Assert.Equal("PASD", Estatus(nueva));

@@ -61,7 +61,8 @@ CREATE TABLE "tDocumentos" (
     "CodigoDocumento" text NOT NULL,
     "NombreDocumento" text,
     "IdCategoria" integer NOT NULL REFERENCES "tCategoriasDocumentos",
-    "Derogado" boolean NOT NULL DEFAULT false
+    "Derogado" boolean NOT NULL DEFAULT false,
+    "Formato" bytea
 );
 
 CREATE TABLE "tSolicitudes" (
